@@ -8,6 +8,15 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Platformer
 {
     /// <summary>
+    /// Which way an enemy faces and moves; the value is the sign of its step.
+    /// </summary>
+    enum FaceDirection
+    {
+        Left = -1,
+        Right = 1,
+    }
+
+    /// <summary>
     /// Behaviour depends on EnemyNumber. Numbers below 3, or 10 and up, walk along tiles with an
     /// animated sprite. Numbers 3 to 9 float along a fixed path, carry the player and are drawn as
     /// one static image. Number 10 never moves.

@@ -1416,7 +1416,7 @@ namespace Platformer
         {
             // The first pass draws background layers in screen space, before the camera is updated
             // for this frame.
-            spriteBatch.Begin();
+            spriteBatch.Begin(blendState: BlendState.NonPremultiplied);
             // GetUpperBound(0) is 2 and 2 / 2 is 1, so only layers 0 and 1 are drawn behind. Layer
             // 2 is drawn later in front.
             for (int i = 0; i <= (int)(layers.GetUpperBound(0) / 2); ++i)
@@ -1456,7 +1456,7 @@ namespace Platformer
 
             spriteBatch.End();
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(blendState: BlendState.NonPremultiplied);
 
             // The foreground dims as levels advance. For example, index 8 gives 255 - (41 + 8) =
             // 206, and index 15 gives 255 - (195 + 15) = 45.
@@ -1465,7 +1465,7 @@ namespace Platformer
                 brightenChange = 255;
             if (brightenChange < 0)
                 brightenChange = 0;
-            Color brightChange = new Color(255, 255, 255, (byte)brightenChange);
+            Color brightChange = new Color(255, 255, 255, (int)brightenChange);
 
             // Layer 2 is drawn over the world with the final argument true, and the same faded
             // white is used for all three tints.
@@ -1499,7 +1499,7 @@ namespace Platformer
         {
             Vector2 position = new Vector2(25, 25);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(blendState: BlendState.NonPremultiplied);
             
             // tileToPlace values 0 and 1 both show BlockA0, and values 2 to 8 show BlockA1 to
             // BlockA7.
@@ -1695,8 +1695,8 @@ namespace Platformer
 
                 if (visibleScreen.Intersects(snowScreen))
                 {
-                    spriteBatch.Draw(snow, new Vector2(i * 1280, snowPos.Y), null, new Color(255, 255, 255, snowAlpha));
-                    spriteBatch.Draw(snow, new Vector2(i * 1280, snowPos2.Y), null, new Color(255, 255, 255, snowAlpha));
+                    spriteBatch.Draw(snow, new Vector2(i * 1280, snowPos.Y), null, new Color(255, 255, 255, (int)snowAlpha));
+                    spriteBatch.Draw(snow, new Vector2(i * 1280, snowPos2.Y), null, new Color(255, 255, 255, (int)snowAlpha));
                 }
             }
 
@@ -1721,8 +1721,8 @@ namespace Platformer
                 if (color1 > 255)
                     color1 = 255;
 
-                Color black1 = new Color(0, 0, 0, (byte)color1);
-                Color white1 = new Color(255, 255, 255, (byte)color1);
+                Color black1 = new Color(0, 0, 0, (int)color1);
+                Color white1 = new Color(255, 255, 255, (int)color1);
 
                 spriteBatch.Draw(buttonX, story1, white1);
                 // The black copy is offset by 1 px as a drop shadow. It must be drawn before the
@@ -1738,8 +1738,8 @@ namespace Platformer
                 if (color2 > 255)
                     color2 = 255;
 
-                Color black2 = new Color(0, 0, 0, (byte)color2);
-                Color white2 = new Color(255, 255, 255, (byte)color2);
+                Color black2 = new Color(0, 0, 0, (int)color2);
+                Color white2 = new Color(255, 255, 255, (int)color2);
 
                 spriteBatch.Draw(buttonA, story2 + new Vector2(50, 0), white2);
                 spriteBatch.DrawString(storyFont, "Jump", story2 + new Vector2(46, -29), black2);
@@ -1755,8 +1755,8 @@ namespace Platformer
                 if (color3 > 255)
                     color3 = 255;
 
-                Color black3 = new Color(0, 0, 0, (byte)color3);
-                Color white3 = new Color(255, 255, 255, (byte)color3);
+                Color black3 = new Color(0, 0, 0, (int)color3);
+                Color white3 = new Color(255, 255, 255, (int)color3);
 
                 spriteBatch.DrawString(storyFont, "Defeat enemies to brighten the screen.", story3, black3);
                 spriteBatch.DrawString(storyFont, "Defeat enemies to brighten the screen.", story3, white3);
@@ -1769,8 +1769,8 @@ namespace Platformer
                 if (arrowColor > 255)
                     arrowColor = 255;
 
-                Color arrowBlack = new Color(0, 0, 0, (byte)arrowColor);
-                Color arrowWhite = new Color(255, 255, 255, (byte)arrowColor);
+                Color arrowBlack = new Color(0, 0, 0, (int)arrowColor);
+                Color arrowWhite = new Color(255, 255, 255, (int)arrowColor);
 
                spriteBatch.Draw(arrow, arrowPos, arrowWhite);
 
@@ -1784,8 +1784,8 @@ namespace Platformer
                if (xColor > 255)
                    xColor = 255;
 
-               Color xBlack = new Color(0, 0, 0, (byte)xColor);
-               Color xWhite = new Color(255, 255, 255, (byte)xColor);
+               Color xBlack = new Color(0, 0, 0, (int)xColor);
+               Color xWhite = new Color(255, 255, 255, (int)xColor);
 
                spriteBatch.Draw(buttonX, xPos, xWhite);
                spriteBatch.DrawString(storyFont, "Sprint", xPos + new Vector2(-15, -29), xBlack);
@@ -1804,8 +1804,8 @@ namespace Platformer
                 if (color1 > 255)
                     color1 = 255;
 
-                Color black1 = new Color(0, 0, 0, (byte)color1);
-                Color white1 = new Color(255, 255, 255, (byte)color1);
+                Color black1 = new Color(0, 0, 0, (int)color1);
+                Color white1 = new Color(255, 255, 255, (int)color1);
 
                 spriteBatch.DrawString(storyFont, "Roll", story1 + new Vector2(41, -29), black1);
                 spriteBatch.DrawString(storyFont, "Roll", story1 + new Vector2(40, -30), white1);
@@ -1825,8 +1825,8 @@ namespace Platformer
                 if (color4 > 255)
                     color4 = 255;
 
-                Color black4 = new Color(0, 0, 0, (byte)color4);
-                Color white4 = new Color(255, 255, 255, (byte)color4);
+                Color black4 = new Color(0, 0, 0, (int)color4);
+                Color white4 = new Color(255, 255, 255, (int)color4);
 
 
                 spriteBatch.DrawString(storyFont, " To roll, release the sprint\nbutton, then press it again.", story4, black4);
@@ -1840,8 +1840,8 @@ namespace Platformer
                 if (color3 > 255)
                     color3 = 255;
 
-                Color black3 = new Color(0, 0, 0, (byte)color3);
-                Color white3 = new Color(255, 255, 255, (byte)color3);
+                Color black3 = new Color(0, 0, 0, (int)color3);
+                Color white3 = new Color(255, 255, 255, (int)color3);
 
                 spriteBatch.DrawString(storyFont, "Different enemies require\n       different tactics.", story3, black3);
                 spriteBatch.DrawString(storyFont, "Different enemies require\n       different tactics.", story3, white3);
@@ -1854,8 +1854,8 @@ namespace Platformer
                 if (endRollColor > 255)
                     endRollColor = 255;
 
-                Color endRollBlack = new Color(0, 0, 0, (byte)endRollColor);
-                Color endRollWhite = new Color(255, 255, 255, (byte)endRollColor);
+                Color endRollBlack = new Color(0, 0, 0, (int)endRollColor);
+                Color endRollWhite = new Color(255, 255, 255, (int)endRollColor);
 
                 spriteBatch.Draw(buttonX, endRollPos, endRollWhite);
                 spriteBatch.DrawString(storyFont, "Sprint", endRollPos + new Vector2(-15, -29), endRollBlack);
@@ -1869,8 +1869,8 @@ namespace Platformer
                 if (color2 > 255)
                     color2 = 255;
 
-                Color black2 = new Color(0, 0, 0, (byte)color2);
-                Color white2 = new Color(255, 255, 255, (byte)color2);
+                Color black2 = new Color(0, 0, 0, (int)color2);
+                Color white2 = new Color(255, 255, 255, (int)color2);
 
                 spriteBatch.DrawString(storyFont, "You can jump even\n    while rolling.", story2 + new Vector2(-15, -29), black2);
                 spriteBatch.DrawString(storyFont, "You can jump even\n    while rolling.", story2 + new Vector2(-14, -30), white2);
@@ -1882,8 +1882,8 @@ namespace Platformer
                 if (arrowColor > 255)
                     arrowColor = 255;
 
-                Color arrowBlack = new Color(0, 0, 0, (byte)arrowColor);
-                Color arrowWhite = new Color(255, 255, 255, (byte)arrowColor);
+                Color arrowBlack = new Color(0, 0, 0, (int)arrowColor);
+                Color arrowWhite = new Color(255, 255, 255, (int)arrowColor);
 
                 spriteBatch.Draw(arrow, arrowPos, arrowWhite);
             }
@@ -1899,8 +1899,8 @@ namespace Platformer
                 if (color1 > 255)
                     color1 = 255;
 
-                Color black1 = new Color(0, 0, 0, (byte)color1);
-                Color white1 = new Color(255, 255, 255, (byte)color1);
+                Color black1 = new Color(0, 0, 0, (int)color1);
+                Color white1 = new Color(255, 255, 255, (int)color1);
 
                 spriteBatch.DrawString(storyFont, "Double Jump", story1 + new Vector2(-14, -29), black1);
                 spriteBatch.DrawString(storyFont, "Double Jump", story1 + new Vector2(-15, -30), white1);
@@ -1923,8 +1923,8 @@ namespace Platformer
                 if (color2 > 255)
                     color2 = 255;
 
-                Color black2 = new Color(0, 0, 0, (byte)color2);
-                Color white2 = new Color(255, 255, 255, (byte)color2);
+                Color black2 = new Color(0, 0, 0, (int)color2);
+                Color white2 = new Color(255, 255, 255, (int)color2);
 
                 spriteBatch.DrawString(storyFont, "Try a double jump as you fall.", story2 + new Vector2(-15, -29), black2);
                 spriteBatch.DrawString(storyFont, "Try a double jump as you fall.", story2 + new Vector2(-14, -30), white2);
@@ -1949,8 +1949,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "In my dream, I am always naked, and I am always running.";
 
@@ -1970,8 +1970,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "I know now that it is a dream, because though the\nforest changes, its bizarre grotesquery remains the same.";
 
@@ -1991,8 +1991,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "Monsters.  Always monsters, the like of which never\nwere, in the forest that inhabits my last waking memories.";
 
@@ -2011,8 +2011,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "But ever so often, the real world intrudes in my dream. The\ndrip of the IV, that over-sterile smell from my darkest past.";
 
@@ -2032,8 +2032,8 @@ namespace Platformer
                 if (dreamColor5 > 255)
                     dreamColor5 = 255;
 
-                Color dreamDarkColor5 = new Color(0, 0, 0, (byte)dreamColor5);
-                Color dreamLightColor5 = new Color(255, 255, 255, (byte)dreamColor5);
+                Color dreamDarkColor5 = new Color(0, 0, 0, (int)dreamColor5);
+                Color dreamLightColor5 = new Color(255, 255, 255, (int)dreamColor5);
 
                 string dreamText5 = "And then, again, I fade away.";
 
@@ -2055,8 +2055,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "When I was eight, my mother told me, \"Melody, someday\nyou find yourself a good man, like your Pop,\" who was lying,\ndying, in a hospital bed just like the one I am in now.";
 
@@ -2075,8 +2075,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "Pop had regularly beaten Mom ever since I could remember.  I\nalready knew, then, that no, I never wanted a man like Pop.";
 
@@ -2096,8 +2096,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "I never wanted a man at all.  Until I met James.";
 
@@ -2119,8 +2119,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "I have these moments of lucidity, when I feel as though I\nam almost awake.  I have just fought through the worst\nof the dream, and now I am aware of touch, smell, sound.";
 
@@ -2139,8 +2139,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "Why isn't he here?  In those moments, why do I never hear\nmy husband's voice, feel his hand over mine?";
 
@@ -2160,8 +2160,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "My last memories are of him. We had been hiking together,\ncamping along the way.  That much is clear.  But the day it\nhappened, the day that brought me here, is just... gone.";
 
@@ -2180,8 +2180,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "No, not gone.  Fogged over in darkness, like the forest in my dream.";
 
@@ -2202,8 +2202,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "Earnest tried to talk me out of going on the hiking trip.\n\"Melody,\" he said, \"you and James aren't right for each\nother.  That's why you got separated.\"";
 
@@ -2222,8 +2222,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "We had separated because James had been drinking too\nmuch.  Had been getting angry, shouting at me all the time.\nWe had separated because he was a mess.";
 
@@ -2243,8 +2243,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "More than anything, we had separated because I was scared.";
 
@@ -2265,8 +2265,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "Everything feels brighter, more real, but so does the dream.\nIt is more vivid than ever, when I am moving through it.\nAnd more like the forest was in life.";
 
@@ -2285,8 +2285,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "We had hiked for three days.  Earnest was a good friend, and\nhe had helped me through those difficult days after the\nseparation.  But he was wrong about James.";
 
@@ -2306,8 +2306,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "James had kicked the habit.  This trip was proof enough of\nthat.  A week of hiking and camping, just him and I, and no\nalcohol.";
 
@@ -2326,8 +2326,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "He was as sweet as he had been when I first married him.\nAnd if there was a nagging worry in the back of my mind\nthroughout the trip, so what?";
 
@@ -2347,8 +2347,8 @@ namespace Platformer
                 if (dreamColor5 > 255)
                     dreamColor5 = 255;
 
-                Color dreamDarkColor5 = new Color(0, 0, 0, (byte)dreamColor5);
-                Color dreamLightColor5 = new Color(255, 255, 255, (byte)dreamColor5);
+                Color dreamDarkColor5 = new Color(0, 0, 0, (int)dreamColor5);
+                Color dreamLightColor5 = new Color(255, 255, 255, (int)dreamColor5);
 
                 string dreamText5 = "It was just a feeling.  It didn't mean anything.";
 
@@ -2369,8 +2369,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "It was at the end of the third day that we camped at our\nhalfway point, a little overlook high on a bluff rising above\nthe forest.";
 
@@ -2389,8 +2389,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "I had gone off a little way to relieve myself when I heard\ntheir voices.  Curious, I walked back to the overlook.";
 
@@ -2410,8 +2410,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "When I emerged from the forest, there stood Earnest.\nAnd he had a gun.";
 
@@ -2433,8 +2433,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "My body feels more awake with each passing day, and\neach day I wish it didn't.  I realize now that the dream is\nnot the real nightmare.  The real nightmare is my life.";
 
@@ -2453,8 +2453,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "How could I ever have believed this man was sane?\nThis man, who I had trusted, even told where we were\nstopping halfway through our trip?";
 
@@ -2474,8 +2474,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "When he pulled the trigger, when the shot rang out and\nJames fell, I did the only thing I could think of to do.  I\nrushed at Earnest, slammed into him.";
 
@@ -2494,8 +2494,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "We fell from the overlook together.  The last sight I\nremember is trees.  Trees rushing up to meet me.";
 
@@ -2516,8 +2516,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "I am thankful for the pain.  It occupies my mind, keeps\nme from the greater pain of knowing that I could have\nsaved my husband.";
 
@@ -2536,8 +2536,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "For James really is gone.  I overheard the doctors--only\ndoctors, because I have nobody else left--talking about it\nin one of my moments of lucidity.";
 
@@ -2557,8 +2557,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "If I had forestalled my anger, my panic, I could have\nconvinced Earnest to put down the gun, maybe stopped\nmy husband's bleeding.  But it is done, now.";
 
@@ -2577,8 +2577,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "They are both dead, and I am alive.  I know I am alive\nbecause everything hurts, and the pain in my body has\ndragged me from the forest of my dreams.\n";
 
@@ -2598,8 +2598,8 @@ namespace Platformer
                 if (dreamColor5 > 255)
                     dreamColor5 = 255;
 
-                Color dreamDarkColor5 = new Color(0, 0, 0, (byte)dreamColor5);
-                Color dreamLightColor5 = new Color(255, 255, 255, (byte)dreamColor5);
+                Color dreamDarkColor5 = new Color(0, 0, 0, (int)dreamColor5);
+                Color dreamLightColor5 = new Color(255, 255, 255, (int)dreamColor5);
 
                 string dreamText5 = "I am alive, and it is time to wake up.";
 
@@ -2622,8 +2622,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "a Fading Melody";
 
@@ -2643,8 +2643,8 @@ namespace Platformer
                 if (dreamColor2 > 255)
                     dreamColor2 = 255;
 
-                Color dreamDarkColor2 = new Color(0, 0, 0, (byte)dreamColor2);
-                Color dreamLightColor2 = new Color(255, 255, 255, (byte)dreamColor2);
+                Color dreamDarkColor2 = new Color(0, 0, 0, (int)dreamColor2);
+                Color dreamLightColor2 = new Color(255, 255, 255, (int)dreamColor2);
 
                 string dreamText2 = "Designed, produced, and developed by Jonas Whitcombe";
 
@@ -2664,8 +2664,8 @@ namespace Platformer
                 if (dreamColor3 > 255)
                     dreamColor3 = 255;
 
-                Color dreamDarkColor3 = new Color(0, 0, 0, (byte)dreamColor3);
-                Color dreamLightColor3 = new Color(255, 255, 255, (byte)dreamColor3);
+                Color dreamDarkColor3 = new Color(0, 0, 0, (int)dreamColor3);
+                Color dreamLightColor3 = new Color(255, 255, 255, (int)dreamColor3);
 
                 string dreamText3 = "Additional playtesting and level design by Ellis Marrow";
 
@@ -2684,8 +2684,8 @@ namespace Platformer
                 if (dreamColor4 > 255)
                     dreamColor4 = 255;
 
-                Color dreamDarkColor4 = new Color(0, 0, 0, (byte)dreamColor4);
-                Color dreamLightColor4 = new Color(255, 255, 255, (byte)dreamColor4);
+                Color dreamDarkColor4 = new Color(0, 0, 0, (int)dreamColor4);
+                Color dreamLightColor4 = new Color(255, 255, 255, (int)dreamColor4);
 
                 string dreamText4 = "All fonts copyright Tobin Ashcroft and the Ascender Corporation";
 
@@ -2705,8 +2705,8 @@ namespace Platformer
                 if (dreamColor5 > 255)
                     dreamColor5 = 255;
 
-                Color dreamDarkColor5 = new Color(0, 0, 0, (byte)dreamColor5);
-                Color dreamLightColor5 = new Color(255, 255, 255, (byte)dreamColor5);
+                Color dreamDarkColor5 = new Color(0, 0, 0, (int)dreamColor5);
+                Color dreamLightColor5 = new Color(255, 255, 255, (int)dreamColor5);
 
                 string dreamText5 = "Music by Robert Schumann, as performed by Corin Halvey\n\nSpecial thanks to MusOpen for providing public domain classical recordings";
 
@@ -2725,8 +2725,8 @@ namespace Platformer
                 if (dreamColor6 > 255)
                     dreamColor6 = 255;
 
-                Color dreamDarkColor6 = new Color(0, 0, 0, (byte)dreamColor6);
-                Color dreamLightColor6 = new Color(255, 255, 255, (byte)dreamColor6);
+                Color dreamDarkColor6 = new Color(0, 0, 0, (int)dreamColor6);
+                Color dreamLightColor6 = new Color(255, 255, 255, (int)dreamColor6);
 
                 string dreamText6 = "Art resources used under license as provided by:\nDaz 3D\nTonyTextures\nbaudimension";
 
@@ -2745,8 +2745,8 @@ namespace Platformer
                 if (dreamColor7 > 255)
                     dreamColor7 = 255;
 
-                Color dreamDarkColor7 = new Color(0, 0, 0, (byte)dreamColor7);
-                Color dreamLightColor7 = new Color(255, 255, 255, (byte)dreamColor7);
+                Color dreamDarkColor7 = new Color(0, 0, 0, (int)dreamColor7);
+                Color dreamLightColor7 = new Color(255, 255, 255, (int)dreamColor7);
 
                 string dreamText7 = "All other art resources copyright Jonas Whitcombe, 2009";
 
@@ -2767,8 +2767,8 @@ namespace Platformer
                 if (dreamColor8 > 255)
                     dreamColor8 = 255;
 
-                Color dreamDarkColor8 = new Color(0, 0, 0, (byte)dreamColor8);
-                Color dreamLightColor8 = new Color(255, 255, 255, (byte)dreamColor8);
+                Color dreamDarkColor8 = new Color(0, 0, 0, (int)dreamColor8);
+                Color dreamLightColor8 = new Color(255, 255, 255, (int)dreamColor8);
 
                 string dreamText8 = "Special Thanks To:\n\npinewick7\nGreta Holloway\nMarshFrogDale\nBiscuit\nnightveil\nFoxgloveGames\nTalvern\nQuorrin\nBrisket\nOwen Parrish\nPixel Otter\nNed Calloway";
 
@@ -2787,8 +2787,8 @@ namespace Platformer
                 if (dreamColor9 > 255)
                     dreamColor9 = 255;
 
-                Color dreamDarkColor9 = new Color(0, 0, 0, (byte)dreamColor9);
-                Color dreamLightColor9 = new Color(255, 255, 255, (byte)dreamColor9);
+                Color dreamDarkColor9 = new Color(0, 0, 0, (int)dreamColor9);
+                Color dreamLightColor9 = new Color(255, 255, 255, (int)dreamColor9);
 
                 string dreamText9 = "Thanks for playing!";
 
@@ -2812,8 +2812,8 @@ namespace Platformer
                 if (dreamColor1 > 255)
                     dreamColor1 = 255;
 
-                Color dreamDarkColor1 = new Color(0, 0, 0, (byte)dreamColor1);
-                Color dreamLightColor1 = new Color(255, 255, 255, (byte)dreamColor1);
+                Color dreamDarkColor1 = new Color(0, 0, 0, (int)dreamColor1);
+                Color dreamLightColor1 = new Color(255, 255, 255, (int)dreamColor1);
 
                 string dreamText1 = "Your trial period has ended.  Continue to the next level to\npurchase the full version, or jump off to exit.";
 
@@ -2840,7 +2840,7 @@ namespace Platformer
                     if (tempColor > 255)
                         tempColor = 255;
 
-                    Color white = new Color(255, 255, 255, (byte)tempColor);
+                    Color white = new Color(255, 255, 255, (int)tempColor);
 
                     spriteBatch.Draw(checkpointTexture, tempPos, white);
                 }
@@ -2862,7 +2862,7 @@ namespace Platformer
                     if (tempColor > 255)
                         tempColor = 255;
 
-                    Color white = new Color(255, 255, 255, (byte)tempColor);
+                    Color white = new Color(255, 255, 255, (int)tempColor);
 
                     spriteBatch.Draw(checkpointTexture, tempPos, white);
                 }

@@ -991,7 +991,7 @@ namespace Platformer
 
         private void DrawHud()
         {
-            spriteBatch.Begin();
+            spriteBatch.Begin(blendState: BlendState.NonPremultiplied);
 
             Rectangle titleSafeRegion = GraphicsDevice.Viewport.TitleSafeArea;
 

@@ -7,6 +7,16 @@ using Microsoft.Xna.Framework.Content;
 namespace Platformer
 {
     /// <summary>
+    /// How a tile stops the player: not at all, from every side, or only from above.
+    /// </summary>
+    enum TileCollision
+    {
+        Passable = 0,
+        Impassable = 1,
+        Platform = 2,
+    }
+
+    /// <summary>
     /// Controls the collision detection and response behavior of a tile.
     /// </summary>
     struct Tile
