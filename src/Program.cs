@@ -11,6 +11,8 @@ namespace Platformer
         {
             using (PlatformerGame game = new PlatformerGame())
             {
+                // Without a controller the game would stay paused: stand one in.
+                VirtualGamePad.Attach();
                 game.Run();
             }
         }

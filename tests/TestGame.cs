@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Platformer.Tests
+{
+    /// <summary>
+    /// The game as Program.Main starts it, with the virtual pad attached, stepped by hand: each
+    /// step is one Update and one Draw with a frame time the test chooses. Saves go to a folder
+    /// of the test's own, and the trial is on, as the stand-in answers, unless a test says
+    /// otherwise.
+    /// </summary>
+    class TestGame : PlatformerGame
+    {
+        public readonly string SaveFolder;
+        TimeSpan total;
+
+        public TestGame(string saveFolder = null, bool trial = true)
+        {
+            SaveFolder = saveFolder ?? NewSaveFolder();
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
+            Guide.IsTrialMode = trial;
+            VirtualGamePad.Attach();
+            RunOneFrame();
+        }
+
+        public static string NewSaveFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "platformer-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public string SaveFile
+        {
+            get { return Path.Combine(SaveFolder, "Platformer", "GameSave", "save.txt"); }
+        }
+
+        /// <summary>
+        /// Runs frames of the given length (under a second, as Timer counts only the
+        /// milliseconds part) until the given time has passed.
+        /// </summary>
+        public void Run(int milliseconds, int frame = 50)
+        {
+            for (int done = 0; done < milliseconds; done += frame)
+                Step(frame);
+        }
+
+        public void Step(int frame = 50)
+        {
+            TimeSpan elapsed = TimeSpan.FromMilliseconds(frame);
+            total += elapsed;
+            GameTime time = new GameTime(total, elapsed);
+            Update(time);
+            Draw(time);
+        }
+
+        /// <summary>
+        /// Runs past the first second and the storage selector, so that the first level is
+        /// loaded.
+        /// </summary>
+        public void Start()
+        {
+            Run(1100);
+        }
+
+        internal Level Level
+        {
+            get { return Field<Level>("level"); }
+        }
+
+        public int LevelIndex
+        {
+            get { return Field<int>("levelIndex"); }
+        }
+
+        internal Checkpoint[] Checkpoints
+        {
+            get { return Field<Checkpoint[]>("checkpoints"); }
+        }
+
+        public T Field<T>(string name)
+        {
+            return (T)typeof(PlatformerGame).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+        }
+    }
+}
