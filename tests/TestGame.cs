@@ -15,7 +15,7 @@ namespace Platformer.Tests
     /// of the test's own, and the trial is on, as the stand-in answers, unless a test says
     /// otherwise.
     /// </summary>
-    class TestGame : PlatformerGame
+    public class TestGame : PlatformerGame
     {
         public readonly string SaveFolder;
         TimeSpan total;
@@ -27,6 +27,21 @@ namespace Platformer.Tests
             Guide.IsTrialMode = trial;
             VirtualGamePad.Attach();
             RunOneFrame();
+        }
+
+        /// <summary>
+        /// A bought game started on the given level: the save holds the index before it, as
+        /// SaveLevelIndex writes it.
+        /// </summary>
+        public static TestGame OnLevel(int index)
+        {
+            string folder = NewSaveFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "Platformer", "GameSave"));
+            File.WriteAllText(Path.Combine(folder, "Platformer", "GameSave", "save.txt"),
+                "<?xml version=\"1.0\"?><int>" + (index - 1) + "</int>");
+            TestGame game = new TestGame(folder, trial: false);
+            game.Start();
+            return game;
         }
 
         public static string NewSaveFolder()
@@ -87,6 +102,33 @@ namespace Platformer.Tests
         public T Field<T>(string name)
         {
             return (T)typeof(PlatformerGame).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+        }
+
+        public void SetField(string name, object value)
+        {
+            typeof(PlatformerGame).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, value);
+        }
+
+        /// <summary>
+        /// Runs the game's ambient sound choice for a level index and returns the state it
+        /// settles in.
+        /// </summary>
+        public int AmbientSoundFor(int index)
+        {
+            SetField("levelIndex", index);
+            ManageAmbientSounds();
+            return Field<int>("ambientSound");
+        }
+
+        /// <summary>
+        /// Whether the game asked to quit: MonoGame ends it on the next frame it runs.
+        /// </summary>
+        public bool Ends()
+        {
+            bool exiting = false;
+            Exiting += (sender, args) => exiting = true;
+            RunOneFrame();
+            return exiting;
         }
     }
 }
