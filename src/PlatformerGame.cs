@@ -417,6 +417,10 @@ namespace Platformer
 
 			if (this.ambientSound == 2)
 			{
+				// Light rain follows heavy rain: back to pending, which starts it next frame.
+				if (levelIndex == 3 || levelIndex == 9)
+					this.ambientSound = 0;
+
 				if (levelIndex < 2)
 				{
 					if (this.rainInstance != null)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -110,14 +111,19 @@ namespace Platformer.Tests
         }
 
         /// <summary>
-        /// Runs the game's ambient sound choice for a level index and returns the state it
-        /// settles in.
+        /// Runs the game's ambient sound choice for a level index for two frames and names the
+        /// loop it settled on, with its volume, or gives "" when it started none.
         /// </summary>
-        public int AmbientSoundFor(int index)
+        public string AmbientSoundFor(int index)
         {
             SetField("levelIndex", index);
             ManageAmbientSounds();
-            return Field<int>("ambientSound");
+            ManageAmbientSounds();
+            string[] loops = { "", "rain", "rain", "birds", "wind" };
+            string loop = loops[Math.Max(0, Field<int>("ambientSound"))];
+            if (loop == "")
+                return "";
+            return loop + " " + Field<SoundEffectInstance>(loop + "Instance").Volume;
         }
 
         /// <summary>
