@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -127,6 +130,35 @@ namespace Platformer.Tests
         {
             Assert.True(SecondJumpGain(5) > 50);
             Assert.True(SecondJumpGain(4) < 1);
+        }
+
+        /// <summary>
+        /// Draws a level of Content/Levels with the camera following the player to the given
+        /// place and reads one pixel of the screen.
+        /// </summary>
+        Color PixelOf(int index, bool checkpointReached, float playerX, int x, int y)
+        {
+            string map = Path.Combine(AppContext.BaseDirectory, "Content", "Levels", index + ".txt");
+            Level level = new Level(game.Services, map, new Vector2(7323, 240), new Vector2(16426, 192), checkpointReached, false, index);
+            level.Index = index;
+            level.Player.Position = new Vector2(playerX, 672);
+            RenderTarget2D screen = new RenderTarget2D(game.GraphicsDevice, 1280, 720);
+            game.GraphicsDevice.SetRenderTarget(screen);
+            level.Draw(new GameTime(), new SpriteBatch(game.GraphicsDevice));
+            game.GraphicsDevice.SetRenderTarget(null);
+            Color[] pixel = new Color[1];
+            screen.GetData(0, new Rectangle(x, y, 1, 1), pixel, 0, 1);
+            level.Dispose();
+            return pixel[0];
+        }
+
+        [Fact]
+        public void TutorialHintsAndCheckpointMarkersShowOnTheirLevel()
+        {
+            // Level 1's "Sprint" hint shows the X button at (428, 400); level 2 has none.
+            Assert.NotEqual(PixelOf(2, false, 96, 440, 410), PixelOf(1, false, 96, 440, 410));
+            // Level 1's first checkpoint is marked until it is reached.
+            Assert.NotEqual(PixelOf(1, true, 7191, 920, 300), PixelOf(1, false, 7191, 920, 300));
         }
     }
 }
