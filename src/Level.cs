@@ -237,10 +237,12 @@ namespace Platformer
         {
             // Create a new content manager to load content used just by this level.
             content = new ContentManager(serviceProvider, "Content");
-            // These flags must be set before LoadTiles, because LoadStartTile reads them to decide
-            // where the player appears.
+            // These flags and positions must be set before LoadTiles, because LoadStartTile reads
+            // them to decide where the player appears.
             checkPointUnlocked = checkPointReached;
             checkPointUnlocked2 = checkPointReached2;
+            checkpointPos = checkPos;
+            checkpointPos2 = checkPos2;
             // Time limit for the level. When it reaches zero, Update only applies physics to the
             // player.
             timeRemaining = TimeSpan.FromMinutes(2.0);
@@ -260,8 +262,6 @@ namespace Platformer
             layerColors[2] = new Color(180, 230, 255, 255);
 
             checkpointTexture = content.Load<Texture2D>("Overlays/checkpoint");
-            checkpointPos = checkPos;
-            checkpointPos2 = checkPos2;
 
             // The index order here is the one DrawSelectedTile relies on: BlockA0 to A7 in slots 0
             // to 7, the platform in slot 8, and monster idle frames in slots 9 to 14.

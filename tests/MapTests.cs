@@ -61,10 +61,13 @@ namespace Platformer.Tests
 
                 Level before = game.Level;
                 game.Level.Player.Position = new Vector2(7600, 800);
-                game.Run(1000);
+                game.Run(700);
+                Assert.Same(before, game.Level);
+                for (int i = 0; i < 10 && game.Level == before; i++)
+                    game.Step();
                 Assert.NotSame(before, game.Level);
                 Assert.Equal(1, game.LevelIndex);
-                Assert.Equal(7323, game.Level.Player.Position.X);
+                Assert.Equal(new Vector2(7323, 240), game.Level.Player.Position);
             }
         }
     }
