@@ -48,9 +48,7 @@ namespace Platformer.Tests
         public void TheTrialGoesBackToLevelZeroInItsSecondSecondAndLeavesTheSaveAlone()
         {
             string folder = TestGame.NewSaveFolder();
-            string save = Path.Combine(folder, "Platformer", "GameSave", "save.txt");
-            Directory.CreateDirectory(Path.GetDirectoryName(save));
-            File.WriteAllText(save, "<?xml version=\"1.0\"?><int>3</int>");
+            TestGame.WriteSave(folder, 3);
 
             using (TestGame game = new TestGame(folder))
             {
@@ -64,7 +62,7 @@ namespace Platformer.Tests
 
         static string SavedIndex(string folder)
         {
-            string text = File.ReadAllText(Path.Combine(folder, "Platformer", "GameSave", "save.txt"));
+            string text = File.ReadAllText(TestGame.SaveFileIn(folder));
             return System.Text.RegularExpressions.Regex.Match(text, "<int>(-?[0-9]+)</int>").Groups[1].Value;
         }
     }

@@ -37,9 +37,7 @@ namespace Platformer.Tests
         public static TestGame OnLevel(int index)
         {
             string folder = NewSaveFolder();
-            Directory.CreateDirectory(Path.Combine(folder, "Platformer", "GameSave"));
-            File.WriteAllText(Path.Combine(folder, "Platformer", "GameSave", "save.txt"),
-                "<?xml version=\"1.0\"?><int>" + (index - 1) + "</int>");
+            WriteSave(folder, index - 1);
             TestGame game = new TestGame(folder, trial: false);
             game.Start();
             return game;
@@ -52,9 +50,26 @@ namespace Platformer.Tests
             return folder;
         }
 
+        /// <summary>
+        /// Where the storage stand-in keeps the game's save when the user's data lies in folder.
+        /// </summary>
+        public static string SaveFileIn(string folder)
+        {
+            return Path.Combine(folder, "Platformer", "GameSave", "save.txt");
+        }
+
+        /// <summary>
+        /// Writes a save as SaveLevelIndex does: one XML int.
+        /// </summary>
+        public static void WriteSave(string folder, int savedIndex)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(SaveFileIn(folder)));
+            File.WriteAllText(SaveFileIn(folder), "<?xml version=\"1.0\"?><int>" + savedIndex + "</int>");
+        }
+
         public string SaveFile
         {
-            get { return Path.Combine(SaveFolder, "Platformer", "GameSave", "save.txt"); }
+            get { return SaveFileIn(SaveFolder); }
         }
 
         /// <summary>
