@@ -500,11 +500,11 @@ namespace Platformer
         }
         /// <summary>
         /// The angle is 2π divided by amountToRotate, not the amount itself, so 4 gives a quarter
-        /// turn.
+        /// turn. An amount of 0 leaves the vector as it is.
         /// </summary>
         public Vector2 RotateVector(Vector2 A, int amountToRotate)
         {
-            float rad = 2 * (float)Math.PI / amountToRotate;
+            float rad = amountToRotate == 0 ? 0f : 2 * (float)Math.PI / amountToRotate;
             Vector2 p = new Vector2();
             p.X = (float)(Math.Cos(rad) * A.X - Math.Sin(rad) * A.Y);
             p.Y = (float)(Math.Cos(rad) * A.Y + Math.Sin(rad) * A.X);

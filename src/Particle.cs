@@ -70,7 +70,7 @@ namespace Platformer
                 Velocity = player.Position - new Vector2(0, 64) - Pos;
                 if (Velocity != Vector2.Zero)
                 {
-                    Velocity.Normalize();
+                    velocity.Normalize();
                     Velocity = Velocity / 5.0f;
                 }
             }

@@ -239,6 +239,7 @@ namespace Platformer
 			{
 				// With no save file, levelIndex is left unchanged. Callers set it to -1
 				// beforehand, so play starts at level 0.
+				container.Dispose();
 				return;
 			}
 			// Open the file. 

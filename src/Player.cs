@@ -796,7 +796,7 @@ namespace Platformer
         private float DoDoubleJump(float velocityY, GameTime gameTime)
         {
             // If the player wants to jump
-            if (isJumping && !hasDoubleJumped)
+            if (isJumping && (!hasDoubleJumped || jumpTime > 0.0f))
             {
                 // Begin or continue a jump
                 if (!wasJumping || jumpTime > 0.0f)

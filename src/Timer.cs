@@ -6,7 +6,7 @@ namespace Platformer
 {
     public class Timer
     {
-        protected long timeElapsed;
+        protected double timeElapsed;
 
         public Timer()
         {
@@ -20,13 +20,12 @@ namespace Platformer
 
         public void UpdateTimer(GameTime gameTime)
         {
-            // Adds the Milliseconds component (0 to 999) of the frame time, so the count is in
-            // whole milliseconds.
-            timeElapsed += gameTime.ElapsedGameTime.Milliseconds;
+            // Adds the whole frame time in milliseconds, fractions and whole seconds included.
+            timeElapsed += gameTime.ElapsedGameTime.TotalMilliseconds;
         }
 
         #region Properties
-        public long TimeElapsed
+        public double TimeElapsed
         {
             get { return timeElapsed; }
             set { timeElapsed = value; }

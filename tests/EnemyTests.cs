@@ -1,3 +1,4 @@
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -138,6 +139,11 @@ namespace Platformer.Tests
             {
                 rig.Player.comaColor.A = 100;
                 rig.Level.enemies[0].KillSelf();
+                // Late in the burst its puffs drift toward the player, a fifth of a pixel a frame.
+                rig.Run(250, 16);
+                Particle[] puffs = (Particle[])typeof(Enemy).GetField("particles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rig.Level.enemies[0]);
+                foreach (Particle puff in puffs)
+                    Assert.Equal(0.2f, puff.Velocity.Length(), 3);
                 while (rig.Level.enemies[0].Dying)
                     rig.Run(50);
                 Assert.Equal(50, rig.Player.comaColor.A);

@@ -20,6 +20,15 @@ namespace Platformer.Tests
                 Assert.Equal(1280, game.GraphicsDevice.PresentationParameters.BackBufferWidth);
                 Assert.Equal(720, game.GraphicsDevice.PresentationParameters.BackBufferHeight);
             }
+
+            // At the game's own 60 frames a second, the first second is counted in full.
+            using (TestGame game = new TestGame())
+            {
+                game.Field<Timer>("loadTimer").RestartTimer();
+                for (int frame = 0; frame < 61; frame++)
+                    game.Step(game.TargetElapsedTime);
+                Assert.NotNull(game.Level);
+            }
         }
 
         [Fact]

@@ -73,8 +73,7 @@ namespace Platformer.Tests
         }
 
         /// <summary>
-        /// Runs frames of the given length (under a second, as Timer counts only the
-        /// milliseconds part) until the given time has passed.
+        /// Runs frames of the given length until the given time has passed.
         /// </summary>
         public void Run(int milliseconds, int frame = 50)
         {
@@ -84,7 +83,11 @@ namespace Platformer.Tests
 
         public void Step(int frame = 50)
         {
-            TimeSpan elapsed = TimeSpan.FromMilliseconds(frame);
+            Step(TimeSpan.FromMilliseconds(frame));
+        }
+
+        public void Step(TimeSpan elapsed)
+        {
             total += elapsed;
             GameTime time = new GameTime(total, elapsed);
             Update(time);
