@@ -12,5 +12,7 @@ tools="$PWD/obj/tools"
 mkdir -p "$tools"
 ln -sf /usr/bin/ffmpeg "$tools/mgcb-ffmpeg"
 ln -sf /usr/bin/ffprobe "$tools/mgcb-ffprobe"
-export PATH="$tools:$PATH" ALSOFT_DRIVERS=null
+# Mesa's software renderer can hang when a game closes its display while two of its drawing
+# threads run; one thread does not.
+export PATH="$tools:$PATH" ALSOFT_DRIVERS=null LP_NUM_THREADS=1
 xvfb-run -a -s "-screen 0 1280x720x24" dotnet test tests
