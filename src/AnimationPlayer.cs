@@ -56,14 +56,14 @@ namespace Platformer
         /// Draws the current frame of the animation.
         /// </summary>
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, SpriteEffects spriteEffects, 
-            bool Paused, Color color)
+            bool paused, Color color)
         {
             // Throws rather than draws when nothing has been played. Frames are square, with a
             // side equal to the texture height, laid out left to right: frame 3 of a 64-pixel-high
             // sheet starts at x = 192.
             if (Animation == null)
                 throw new NotSupportedException("No animation is currently playing.");
-            if (!Paused) //only update the timer and anim frames IFF we're not paused
+            if (!paused) //only update the timer and anim frames IFF we're not paused
             {
                 // Process passing time.
                 time += (float)gameTime.ElapsedGameTime.TotalSeconds;

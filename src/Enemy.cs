@@ -457,18 +457,18 @@ namespace Platformer
                 particles[i].Update(gameTime, level.Player);
             }
             // After 500 ms the burst ends, once. The player's comaColor alpha drops by
-            // comaSubtract but not below comaMin: with subtract 30 and min 50, 200 becomes 170 and
-            // 70 becomes 50.
+            // ComaSubtract but not below ComaMin: with subtract 50 and min 20, 200 becomes 150 and
+            // 60 becomes 20.
             if (dyingTimer.TimeElapsed > 500 && dying == true)
             {
                 dying = false;
-                if (level.Player.comaColor.A > level.Player.comaMin + level.Player.comaSubtract)
+                if (level.Player.comaColor.A > Player.ComaMin + Player.ComaSubtract)
                 {
-                    level.Player.comaColor.A -= (byte)level.Player.comaSubtract;
+                    level.Player.comaColor.A -= Player.ComaSubtract;
                 }
                 else
                 {
-                    level.Player.comaColor.A = (byte)level.Player.comaMin;
+                    level.Player.comaColor.A = Player.ComaMin;
                 }
             }
         }

@@ -1010,7 +1010,7 @@ namespace Platformer
                         if (Player.IsAlive)
                         {
                             // comaColor reaching full alpha kills the player. ToggleComa can reset
-                            // it to comaMin.
+                            // it to ComaMin.
                             if (Player.comaColor.A >= 255)
                             {
                                 OnPlayerKilled(null);
@@ -1073,7 +1073,7 @@ namespace Platformer
 
         /// <summary>
         /// A right click toggles ComaTurnedOff once per press. Turning it off also resets
-        /// comaColor's alpha to comaMin.
+        /// comaColor's alpha to ComaMin.
         /// </summary>
         private void ToggleComa()
         {
@@ -1088,7 +1088,7 @@ namespace Platformer
                 if (Player.ComaTurnedOff == false)
                 {
                     Player.ComaTurnedOff = true;
-                    Player.comaColor.A = (byte)Player.comaMin;
+                    Player.comaColor.A = Player.ComaMin;
                 }
                 else
                     Player.ComaTurnedOff = false;

@@ -105,8 +105,8 @@ namespace Platformer
 		Vector2 vec1127by82 = new Vector2(1127, 82);
 		Vector2 vec601by46 = new Vector2(601, 46);
 		Vector2 vec600by45 = new Vector2(600, 45);
-		Vector2 vec101by611 = new Vector2(101, 586);
-		Vector2 vec100by610 = new Vector2(100, 585);
+		Vector2 vec101by586 = new Vector2(101, 586);
+		Vector2 vec100by585 = new Vector2(100, 585);
 		
 		Color fadedWhite = new Color(255, 255, 255, 180);
 		Color fadedBlack = new Color(0, 0, 0, 180);
@@ -1029,7 +1029,7 @@ namespace Platformer
 				spriteBatch.Draw(this.whitePixel, Vector2.Zero, null, deathFadeColor, 0f, Vector2.Zero, this.bottomRight, SpriteEffects.None, 1);
 			}
 
-			string buy;
+			string musicText;
 
 			if (level.Paused)
 			{
@@ -1042,13 +1042,13 @@ namespace Platformer
 				spriteBatch.DrawString(storyFont, "Quit Game", new Vector2(155, 69), fadedWhite);
 
 				if (this.level.Player.MusicPlaying)
-				buy = "Music Off";
+				musicText = "Music Off";
 				else
-				buy = "Music On";
+				musicText = "Music On";
 
 				spriteBatch.Draw(buttonB, new Vector2(330, 58), fadedWhite);
-				spriteBatch.DrawString(storyFont, buy, new Vector2(391, 70), fadedBlack);
-				spriteBatch.DrawString(storyFont, buy, new Vector2(390, 69), fadedWhite);
+				spriteBatch.DrawString(storyFont, musicText, new Vector2(391, 70), fadedBlack);
+				spriteBatch.DrawString(storyFont, musicText, new Vector2(390, 69), fadedWhite);
 
 				spriteBatch.Draw(buttonLB, new Vector2(620, 58), fadedWhite);
 				spriteBatch.DrawString(storyFont, "+", new Vector2(686,70), fadedWhite);
@@ -1067,15 +1067,15 @@ namespace Platformer
 
 			if (savedMsgTimer.TimeElapsed < 2000)
 			{
-				spriteBatch.DrawString(storyFont, "Game saved.", vec101by611, fadedBlack);
-				spriteBatch.DrawString(storyFont, "Game saved.", vec100by610, fadedWhite);
+				spriteBatch.DrawString(storyFont, "Game saved.", vec101by586, fadedBlack);
+				spriteBatch.DrawString(storyFont, "Game saved.", vec100by585, fadedWhite);
 			}
 			// "Game saved." and this message share a position, so only one should be showing at a
 			// time.
 			if (notSavedMsgTimer.TimeElapsed < 3500)
 			{
-				spriteBatch.DrawString(storyFont, "Storage device was disconnected!  Reconnect and restart game!", vec101by611, fadedBlack);
-				spriteBatch.DrawString(storyFont, "Storage device was disconnected!  Reconnect and restart game!", vec100by610, fadedWhite);
+				spriteBatch.DrawString(storyFont, "Storage device was disconnected!  Reconnect and restart game!", vec101by586, fadedBlack);
+				spriteBatch.DrawString(storyFont, "Storage device was disconnected!  Reconnect and restart game!", vec100by585, fadedWhite);
 			}
 			if (notAllowedTimer.TimeElapsed < 5000)
 			{

@@ -27,18 +27,6 @@ namespace Platformer
 
         GamePadState[] gamepadStates = new GamePadState[4];
 
-        public int comaMax
-        {
-            get { return ComaMax; }
-        }
-        public int comaMin
-        {
-            get { return ComaMin; }
-        }
-        public int comaSubtract
-        {
-            get { return ComaSubtract; }
-        }
         public const int ComaMax = 255;
         public const int ComaMin = 20;
         public const int ComaSubtract = 50;
@@ -46,7 +34,7 @@ namespace Platformer
         /// A public field, not a property, so that comaColor.A += 1 changes the stored struct
         /// rather than a copy.
         /// </summary>
-        public Color comaColor = new Color(ComaMax,ComaMax,ComaMax,ComaMin);
+        public Color comaColor = new Color(255, 255, 255, ComaMin);
 
         public bool exitGame = false;
 
@@ -1009,7 +997,7 @@ namespace Platformer
             else if (Velocity.X < 0)
                 flip = SpriteEffects.None;
 
-            sprite.Draw(gameTime, spriteBatch, Position, flip, level.Paused, new Color(ComaMax, ComaMax, ComaMax, 200));
+            sprite.Draw(gameTime, spriteBatch, Position, flip, level.Paused, new Color(255, 255, 255, 200));
 
             
         }
