@@ -80,7 +80,7 @@ namespace Platformer
         }
 
         /// <summary>
-        /// Constructors a new animation.
+        /// Constructs a new animation.
         /// </summary>
         public Animation(Texture2D texture, Texture2D colorizedTexture, float frameTime, bool isLooping)
         {

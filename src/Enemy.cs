@@ -89,9 +89,6 @@ namespace Platformer
         protected bool dead;
         protected bool dying;
         protected Timer dyingTimer;
-        /// <summary>
-        /// Fixed at 16. Every loop over it is hard-coded to 16 and must change with it.
-        /// </summary>
         protected Particle[] particles = new Particle[16];
 
 
@@ -245,7 +242,7 @@ namespace Platformer
             sprite.PlayAnimation(idleAnimation);
             deathSound = Level.Content.Load<SoundEffect>("Sounds/concuss");
 
-            //Used for the #9 enemy and his firing action.
+            //Used for the #10 enemy and his firing action.
             firingTime = 4000;
             firingTimer = new Timer();
 
@@ -268,7 +265,7 @@ namespace Platformer
                 localBounds = new Rectangle(centerEnemy, floatHeight, frameWidth, newHeight);
             }
             // Created here so KillSelf and Draw never meet a null particle.
-            for (int i = 0; i < 16; ++i)
+            for (int i = 0; i < particles.Length; ++i)
             {
                 particles[i] = new Particle();
             }
@@ -425,7 +422,7 @@ namespace Platformer
                         {
                             Vector2 velocity = new Vector2((int)direction * MoveSpeed * elapsed, 0.0f);
                             position = position + velocity;
-                            distanceTraveled += (float)Math.Abs(velocity.X);
+                            distanceTraveled += Math.Abs(velocity.X);
 
                             if (IsPlayerOnPlatform)
                             {
@@ -439,7 +436,7 @@ namespace Platformer
                         {
                             Vector2 velocity = new Vector2(0.0f, (int)direction * MoveSpeed * elapsed);
                             position = position + velocity;
-                            distanceTraveled += (float)Math.Abs(velocity.Y);
+                            distanceTraveled += Math.Abs(velocity.Y);
                             if (IsPlayerOnPlatform)
                             {
                                 Level.Player.MovingPlatformVelocity = velocity;
@@ -452,7 +449,7 @@ namespace Platformer
         }
         protected void UpdateParticles(GameTime gameTime)
         {
-            for (int i = 0; i < 16; ++i)
+            for (int i = 0; i < particles.Length; ++i)
             {
                 particles[i].Update(gameTime, level.Player);
             }
@@ -485,7 +482,7 @@ namespace Platformer
                 dying = true;
                 dead = true;
                 deathSound.Play(0.06f, rand.Next(-10, 10) / 100f, 0f, false);
-                for (int i = 0; i < 16; ++i)
+                for (int i = 0; i < particles.Length; ++i)
                 {
                     int mod = i - 8;
                     particles[i].IsAlive = true;
@@ -547,7 +544,7 @@ namespace Platformer
             }
             if (dying)
             {
-                for (int i = 0; i < 16; ++i)
+                for (int i = 0; i < particles.Length; ++i)
                 {
                     // The puff is centred on the particle and scaled by its Scale, 2.5 by default.
                     spriteBatch.Draw(level.Puff, particles[i].Pos, null, particles[i].SpriteColor, 0f, new Vector2(level.Puff.Width / 2, level.Puff.Height / 2), particles[i].Scale, SpriteEffects.None, 1f);

@@ -62,7 +62,7 @@ namespace Platformer
             float x = cameraPosition * ScrollRate;
 
             // Figure out which segment to draw first, as well as the x offset to start drawing.
-            int leftSegment = (int)Math.Floor((float)x / width);
+            int leftSegment = (int)Math.Floor(x / width);
             // Only two segments are drawn, so one segment must be at least as wide as the screen.
             int rightSegment = leftSegment + 1;
 

@@ -818,7 +818,7 @@ namespace Platformer
         {
             // Tiles are 64 px wide and 48 px tall. For example, tile (3, 2) covers x 192 to 256
             // and y 96 to 144.
-            return new Rectangle(x * 64, y * 48, 64, 48);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
 
         public int GetTileType(int x, int y)
@@ -1001,9 +1001,9 @@ namespace Platformer
                     if (!Paused)
                     {
                         Rectangle bounds = Player.BoundingRectangle;
-                        // Height * 48 is the bottom of the level in pixels. For example, 15 rows
-                        // give 720, so the player dies once the top of their bounds passes it.
-                        if (bounds.Top >= Height * 48)
+                        // Height * Tile.Height is the level's bottom in pixels. For example, 15
+                        // rows give 720, so the player dies once the top of their bounds passes it.
+                        if (bounds.Top >= Height * Tile.Height)
                         {
                             OnPlayerKilled(null);
                         }
@@ -1182,7 +1182,7 @@ namespace Platformer
                 }
                 else
                 {
-                    fadeColor.A = (byte)255;
+                    fadeColor.A = 255;
                 }
             }
             if (amount < 0)
@@ -1195,7 +1195,7 @@ namespace Platformer
                 }
                 else
                 {
-                    fadeColor.A = (byte)0;
+                    fadeColor.A = 0;
                 }
             }
                 return fadeColor;
@@ -1419,7 +1419,7 @@ namespace Platformer
             spriteBatch.Begin(blendState: BlendState.NonPremultiplied);
             // GetUpperBound(0) is 2 and 2 / 2 is 1, so only layers 0 and 1 are drawn behind. Layer
             // 2 is drawn later in front.
-            for (int i = 0; i <= (int)(layers.GetUpperBound(0) / 2); ++i)
+            for (int i = 0; i <= layers.GetUpperBound(0) / 2; ++i)
             {
                 layers[i].Draw(spriteBatch, cameraPosition, layerColors[i], colorize, brighten, false);
             }
@@ -1465,7 +1465,7 @@ namespace Platformer
                 brightenChange = 255;
             if (brightenChange < 0)
                 brightenChange = 0;
-            Color brightChange = new Color(255, 255, 255, (int)brightenChange);
+            Color brightChange = new Color(255, 255, 255, brightenChange);
 
             // Layer 2 is drawn over the world with the final argument true, and the same faded
             // white is used for all three tints.
@@ -1615,7 +1615,7 @@ namespace Platformer
             
             // The last camera position shows the level's right edge. For example, a 200-column
             // level gives 12800 - 1280 = 11520.
-            float maxCameraPosition = 64f * Width - viewport.Width;
+            float maxCameraPosition = Tile.Width * Width - viewport.Width;
             cameraPosition = MathHelper.Clamp(cameraPosition + cameraMovement, 0.0f, maxCameraPosition);
         }
 
@@ -1627,10 +1627,10 @@ namespace Platformer
         {
             // Calculate the visible range of tiles.
 
-            int left = (int)Math.Floor((double)(cameraPosition / 64f));
+            int left = (int)Math.Floor(cameraPosition / Tile.Width);
             // One extra column covers the part of a tile that shows when the camera is not aligned
             // to the grid. For example, 1280 / 64 = 20 gives 21 columns.
-            int right = left + spriteBatch.GraphicsDevice.Viewport.Width / 64;
+            int right = left + spriteBatch.GraphicsDevice.Viewport.Width / Tile.Width;
             // The right bound is clamped to the last column. The left bound needs no clamp because
             // ScrollCamera keeps the camera at 0 or more.
             right = Math.Min(right, Width - 1);
@@ -1689,7 +1689,7 @@ namespace Platformer
 
             // Float division counts a partial last strip. For example, 130 columns are 8320 px,
             // and 6.5 rounds up to strips 0 to 6.
-            for (int i = 0; i < Width * 64 / 1280f; ++i)
+            for (int i = 0; i < Width * Tile.Width / 1280f; ++i)
             {
                 Rectangle snowScreen = new Rectangle(i * 1280, 0, 1280, 720);
 

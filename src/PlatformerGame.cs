@@ -180,9 +180,7 @@ namespace Platformer
             Content.RootDirectory = "Content";
 
             Components.Add(new GamerServicesComponent(this));
-            // 166666 ticks of 100 ns is about 16.67 ms per frame, which matches TargetFrameRate of
-            // 60.
-            TargetElapsedTime = TimeSpan.FromTicks(166666);
+            TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / TargetFrameRate);
         }
 
         /// <summary>
@@ -218,8 +216,6 @@ namespace Platformer
 			MediaPlayer.IsRepeating = true;
 
 			trialCheckTimer = new Timer();
-			string filename = "Levels/save.txt"; 
-			filename = System.IO.Path.Combine(StorageContainer.TitleLocation, "Content/" + filename); 
 
 		}
 
@@ -232,8 +228,7 @@ namespace Platformer
 			 
 			StorageContainer container = device.OpenContainer("GameSave"); 
 			 
-			string filename = "Levels/save.txt"; 
-			filename = Path.Combine(container.Path, "save.txt"); 
+			string filename = Path.Combine(container.Path, "save.txt");
 			// Check to see whether the save exists. 
 			if (!File.Exists(filename)) 
 			{
@@ -267,10 +262,7 @@ namespace Platformer
 
 				 
 				// Get the path of the save game. 
-				string filename = "Levels/save.txt"; 
-				 
-				filename = "Content/" + filename; 
-				filename = Path.Combine(container.Path, "save.txt"); 
+				string filename = Path.Combine(container.Path, "save.txt");
 				
 				// Open the file, creating it if necessary. 
 				FileStream fs = File.Open(filename, FileMode.Create); 
@@ -281,7 +273,7 @@ namespace Platformer
 			    int myLevelIndex = levelIndex - 1;
 				// Convert the object to XML data and put it in the stream. 
 				XmlSerializer serializer = new XmlSerializer(typeof(int)); 
-				serializer.Serialize(fs, (object)myLevelIndex); 
+				serializer.Serialize(fs, myLevelIndex); 
 				 
 				// Close the file. 
 				fs.Close(); 
@@ -1011,7 +1003,7 @@ namespace Platformer
 			{
 				// The 1x1 white texture is scaled to 1280x720 so it covers the screen. This hides
 				// the level during the first second of trial mode.
-				spriteBatch.Draw(this.whitePixel, Vector2.Zero, null, Color.White, 0f, Vector2.Zero, new Vector2(1280, 720), SpriteEffects.None, 1);
+				spriteBatch.Draw(this.whitePixel, Vector2.Zero, null, Color.White, 0f, Vector2.Zero, this.bottomRight, SpriteEffects.None, 1);
 			}
 
 			spriteBatch.Draw(this.darkness, this.darknessPos, this.darknessColor);

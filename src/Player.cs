@@ -209,7 +209,7 @@ namespace Platformer
 
 
         /// <summary>
-        /// Constructors a new player.
+        /// Constructs a new player.
         /// </summary>
         public Player(Level level, Vector2 position)
         {
@@ -607,7 +607,7 @@ namespace Platformer
                 if (xPressed)
                 {
                     xPressed = false;
-                    // Starts the double-tap window that line 560 checks.
+                    // Starts the double-tap window that the X or Space slide checks.
                     slideTimer1.RestartTimer();
                 }
                 sprite.Animation.FrameTime = 0.07f;
@@ -634,7 +634,7 @@ namespace Platformer
                 movement = 1.0f;
             }
 
-            // Space both runs (line 536) and jumps.
+            // Space both runs (see the run check above) and jumps.
             isJumping =
                 gamepadState.IsButtonDown(JumpButton) ||
                 keyboardState.IsKeyDown(Keys.Up) ||
@@ -848,7 +848,7 @@ namespace Platformer
             Rectangle bounds = BoundingRectangle;
             int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
             // Ceiling minus one keeps an edge lying exactly on a tile boundary from pulling in the
-            // next tile. With 40-wide tiles, Left 35 and Right 80 give tiles 0 to 1.
+            // next tile. With 64-wide tiles, Left 35 and Right 80 give tiles 0 to 1.
             int rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
             int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
             int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Tile.Height)) - 1;

@@ -68,9 +68,9 @@ namespace Platformer
             this.projectileColor = new Color(255, 255, 255, 255);
             this.rotation = 0;
 
-            int width = (int)this.texture.Width;
+            int width = this.texture.Width;
             int left = (int)this.position.X;
-            int height = (int)this.texture.Height;
+            int height = this.texture.Height;
             int top = (int)this.position.Y;
 
             bounds = new Rectangle(left, top, width, height);
